@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnimEnd : MonoBehaviour
+{
+    public void AnimationEnd()
+    {
+        Destroy(gameObject);
+    }
+}

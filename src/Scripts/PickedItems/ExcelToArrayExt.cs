@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ExcelToArrayExt : MonoBehaviour
+{
+    public string ExcelPath = "";
+    public string SheetName = "";
+}

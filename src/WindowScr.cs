@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WindowScr : MonoBehaviour {
+	public void WindowDestroy () {
+		Destroy(gameObject);
+	}
+}
