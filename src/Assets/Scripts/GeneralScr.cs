@@ -1460,14 +1460,14 @@ using EazyTools.SoundManager;
     {
         GameObject GeneralObj = GameObject.Find("GeneralObj");
 
-        GeneralObj.GetComponent<GeneralScr>().Invoke("initServer", 0f);
+        GeneralObj.GetComponent<GeneralScr>().Invoke("GoogleCreateServer", 0f);
         }
 
     public void CreateClient()
     {
         GameObject GeneralObj = GameObject.Find("GeneralObj");
 
-        GeneralObj.GetComponent<GeneralScr>().Invoke("showDevices", 0f);
+        GeneralObj.GetComponent<GeneralScr>().Invoke("GoogleClient", 0f);
     }
 
     public void RestartLevel()

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GetChilds : MonoBehaviour
+{
+    public GameObject[] Childs;
+}
