@@ -201,6 +201,7 @@ public static class Play
 			s.MaxHp = z.Hp;
 			s.WalkSpeed = z.Speed;
 			s.Dmg = z.Dmg;
+			s.DmgPower = 8;
 			s.Cost = z.Cost;
 			s.isBig = z.Big;
 			s.isHaveScines = z.Skins;
@@ -274,7 +275,7 @@ public static class Play
 		bloodFloor.gameObject.Set<PaintTest>(p => p.TileX = 8);
 
 		GameObject[] zombies = { ZombiePrefab(1), ZombiePrefab(2), ZombiePrefab(3) };
-		GameObject[] spawnPoints = new[] { -1000f, 2900f }.Select((x, i) => Obj("SpawnPoint" + (i + 1), null).At(x, -225)).ToArray();
+		GameObject[] spawnPoints = new[] { 0f, 1400f }.Select((x, i) => Obj("SpawnPoint" + (i + 1), null).At(x, -225)).ToArray();
 		foreach (GameObject point in spawnPoints)
 			point.Set<SpawnPointScr>(s =>
 			{

@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDelta) => Vector3.MoveTowards(current, target, maxDelta);
-		public override string ToString() => $"({x:F1}, {y:F1})";
+		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1})");
 	}
 
 	public struct Vector3
@@ -51,7 +51,7 @@ namespace UnityEngine
 			angle = (angle + 540) % 360 - 180;
 			return axis.z < 0 ? -angle : angle;
 		}
-		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
+		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
 	}
 
 	// Rotations here are about Z only, as in a 2D game; eulerAngles.z is kept in [0, 360).
@@ -73,7 +73,7 @@ namespace UnityEngine
 				return new Vector3(0, 0, angle < 0 ? angle + 360 : angle);
 			}
 		}
-		public override string ToString() => eulerAngles.z.ToString("F1");
+		public override string ToString() => eulerAngles.z.ToString("F1", System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public struct Color
@@ -94,7 +94,7 @@ namespace UnityEngine
 		public static bool operator !=(Color p, Color q) => !(p == q);
 		public override bool Equals(object o) => o is Color c && this == c;
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-		public override string ToString() => this == red ? "red" : this == green ? "green" : this == white ? "white" : this == yellow ? "yellow" : $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
+		public override string ToString() => this == red ? "red" : this == green ? "green" : this == white ? "white" : this == yellow ? "yellow" : FormattableString.Invariant($"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})");
 	}
 
 	public struct Rect
