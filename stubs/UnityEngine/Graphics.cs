@@ -74,10 +74,9 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
 			RenderTexture rt = RenderTexture.active;
-			for (int y = 0; y < (int)source.height; y++)
-				for (int x = 0; x < (int)source.width; x++)
-					if (destX + x < width && destY + y < height)
-						pixels[(destY + y) * width + destX + x] = rt.Pixel((int)source.x + x, (int)source.y + y);
+			int w = Math.Min((int)source.width, Math.Min(width - destX, rt.width - (int)source.x));
+			for (int y = 0; y < (int)source.height && destY + y < height && (int)source.y + y < rt.height; y++)
+				Array.Copy(rt.pixels, ((int)source.y + y) * rt.width + (int)source.x, pixels, (destY + y) * width + destX, w);
 		}
 	}
 
@@ -119,6 +118,11 @@ namespace UnityEngine
 	{
 		public static void Blit(Texture source, RenderTexture dest)
 		{
+			if (source.width == dest.width && source.height == dest.height)
+			{
+				Array.Copy(source.pixels, dest.pixels, dest.pixels.Length);
+				return;
+			}
 			for (int y = 0; y < dest.height; y++)
 				for (int x = 0; x < dest.width; x++)
 					dest.Set(x, y, source.Pixel(x * source.width / dest.width, y * source.height / dest.height));
