@@ -46,6 +46,7 @@ public static class Scenes
 		general.Set<AdmobMediatorInterst>(a => a.AdsId = new string[0]);
 		general.Set<GeneralScr>(g =>
 		{
+			g.CenterXY = new Vector2(-2000, -1000);
 			g.Sounds = Enumerable.Range(0, 28).Select(i => Silent("Sound" + i, i == 0 || i == 1 ? 60 : 0.5f)).ToArray();
 			g.WeaponsSprites = Play.WeaponNames.Select(Blank).ToArray();
 			g.ParticlesObj = new[] { Effect("BuildDustObj"), Effect("SparkleObj", 1, true) };
