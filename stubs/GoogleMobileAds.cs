@@ -13,7 +13,7 @@ namespace GoogleMobileAds.Api
 		public class Builder { public AdRequest Build() => new AdRequest(); }
 	}
 
-	public class AdFailedToLoadEventArgs : EventArgs { public string Message { get; set; } }
+	public class AdFailedToLoadEventArgs : EventArgs { }
 
 	public class Reward : EventArgs
 	{

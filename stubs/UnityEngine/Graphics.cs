@@ -68,7 +68,6 @@ namespace UnityEngine
 		}
 		public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, pixels.Length);
 		public Color[] GetPixels() => (Color[])pixels.Clone();
-		public Color GetPixel(int x, int y) => Pixel(x, y);
 		public void Apply() { }
 		// Copies a rect of the active render texture (rows from the bottom) to (destX, destY).
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)

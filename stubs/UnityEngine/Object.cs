@@ -49,7 +49,6 @@ namespace UnityEngine
 		public Transform transform { get; internal set; }
 		public string tag { get; set; } = "Untagged";
 		public int layer;
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
@@ -170,7 +169,6 @@ namespace UnityEngine
 			get => parentTransform is null ? m_LocalRotation : Quaternion.Euler(0, 0, parentTransform.rotation.eulerAngles.z + m_LocalRotation.eulerAngles.z);
 			set => m_LocalRotation = parentTransform is null ? value : Quaternion.Euler(0, 0, value.eulerAngles.z - parentTransform.rotation.eulerAngles.z);
 		}
-		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Transform parent { get => parentTransform; set => SetParent(value); }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];

@@ -48,7 +48,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Transform transform => collider?.transform;
 	}
 
 	public struct LayerMask

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected List<Delegate> calls = new List<Delegate>();
-		public void RemoveAllListeners() => calls.Clear();
 		// A copy whose listeners on cloned objects point at the clones.
 		internal UnityEventBase CloneWith(Func<Delegate, Delegate> remap)
 		{
