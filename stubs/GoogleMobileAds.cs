@@ -28,57 +28,64 @@ namespace GoogleMobileAds.Api
 		public static readonly AdSize Banner = new AdSize();
 	}
 
-	public class RewardBasedVideoAd
-	{
-		static RewardBasedVideoAd instance;
-		static RewardBasedVideoAd() => Engine.Resetting += () => instance = null;
-		public static RewardBasedVideoAd Instance => instance ??= new RewardBasedVideoAd();
-		bool loaded;
-		public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<Reward> OnAdRewarded;
-
-		public void LoadAd(AdRequest request, string adUnitId) => Engine.Later(() =>
-		{
-			loaded = true;
-			OnAdLoaded?.Invoke(this, EventArgs.Empty);
-		});
-
-		public void Show()
-		{
-			if (!loaded)
-				return;
-			loaded = false;
-			Engine.Later(() =>
-			{
-				OnAdOpening?.Invoke(this, EventArgs.Empty);
-				OnAdStarted?.Invoke(this, EventArgs.Empty);
-				OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
-				OnAdClosed?.Invoke(this, EventArgs.Empty);
-			});
-		}
-	}
-
-	public class InterstitialAd
+	// What a rewarded video and an interstitial share: a load that answers on the next frame.
+	public abstract class LoadedAd
 	{
 		bool loaded;
 		public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public InterstitialAd(string adUnitId) { }
 
-		public void LoadAd(AdRequest request) => Engine.Later(() =>
+		protected void Load() => Engine.Later(() =>
 		{
 			loaded = true;
 			OnAdLoaded?.Invoke(this, EventArgs.Empty);
 		});
 
+		protected bool TakeLoaded()
+		{
+			bool was = loaded;
+			loaded = false;
+			return was;
+		}
+
+		protected void Closed() => OnAdClosed?.Invoke(this, EventArgs.Empty);
+	}
+
+	public class RewardBasedVideoAd : LoadedAd
+	{
+		static RewardBasedVideoAd instance;
+		static RewardBasedVideoAd() => Engine.Resetting += () => instance = null;
+		public static RewardBasedVideoAd Instance => instance ??= new RewardBasedVideoAd();
+		public event EventHandler<EventArgs> OnAdOpening, OnAdStarted, OnAdLeavingApplication;
+		public event EventHandler<Reward> OnAdRewarded;
+
+		public void LoadAd(AdRequest request, string adUnitId) => Load();
+
 		public void Show()
 		{
-			if (!loaded)
+			if (TakeLoaded())
+				Engine.Later(() =>
+				{
+					OnAdOpening?.Invoke(this, EventArgs.Empty);
+					OnAdStarted?.Invoke(this, EventArgs.Empty);
+					OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+					Closed();
+				});
+		}
+	}
+
+	public class InterstitialAd : LoadedAd
+	{
+		public InterstitialAd(string adUnitId) { }
+
+		public void LoadAd(AdRequest request) => Load();
+
+		public void Show()
+		{
+			if (!TakeLoaded())
 				return;
-			loaded = false;
 			Console.WriteLine("Interstitial ad shown");
-			Engine.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
+			Engine.Later(Closed);
 		}
 	}
 

@@ -32,12 +32,27 @@ public abstract class GameTest
 		Host.Frames(3);
 	}
 
+	protected static void StartLevel(params (string key, int value)[] saved)
+	{
+		Launch(saved);
+		Do("tap SingleBt", "frames 3", "tap PlayBt", "frames 3");
+	}
+
+	protected static void FramesUntil(Func<bool> done, int limit)
+	{
+		for (int i = 0; i < limit && !done(); i++)
+			Host.Frames(1);
+		Assert.True(done(), "not reached in " + limit + " frames");
+	}
+
 	// Runs host commands; "frames" lines advance the game.
 	protected static string Do(params string[] lines) => string.Concat(lines.Select(Host.Run));
 
 	protected static GameObject Find(string name) => Engine.LiveObjects().LastOrDefault(g => g.name == name);
 	protected static GeneralScr General => World.General;
 	protected static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
+	protected static HeroScr Hero => Find("Hero1Obj").GetComponent<HeroScr>();
+	protected static GameManagerScr Manager => Find("GameManager").GetComponent<GameManagerScr>();
 	protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
 	protected static string Stdout(Action action)

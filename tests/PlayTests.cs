@@ -6,22 +6,7 @@ using Xunit;
 
 public class PlayTests : GameTest
 {
-	static void StartLevel(params (string key, int value)[] saved)
-	{
-		Launch(saved);
-		Do("tap SingleBt", "frames 3", "tap PlayBt", "frames 3");
-	}
-
-	static HeroScr Hero => Find("Hero1Obj").GetComponent<HeroScr>();
-	static GameManagerScr Manager => Find("GameManager").GetComponent<GameManagerScr>();
 	static GameObject[] Zombies => GameObject.FindGameObjectsWithTag("Zombies");
-
-	static void FramesUntil(System.Func<bool> done, int limit)
-	{
-		for (int i = 0; i < limit && !done(); i++)
-			Host.Frames(1);
-		Assert.True(done(), "not reached in " + limit + " frames");
-	}
 
 	[Fact]
 	public void A_level_runs_its_waves_from_the_file_to_the_win_window_and_pays_diamonds()
@@ -88,23 +73,8 @@ public class PlayTests : GameTest
 
 public class PlayRulesTests : GameTest
 {
-	static void StartLevel(params (string key, int value)[] saved)
-	{
-		Launch(saved);
-		Do("tap SingleBt", "frames 3", "tap PlayBt", "frames 3");
-	}
-
-	static HeroScr Hero => Find("Hero1Obj").GetComponent<HeroScr>();
 	static HeroScr Bot => Find("BotObj").GetComponent<HeroScr>();
-	static GameManagerScr Manager => Find("GameManager").GetComponent<GameManagerScr>();
 	static GameObject[] Bullets => Engine.LiveObjects().Where(g => g.name == "BulletObj(Clone)").ToArray();
-
-	static void FramesUntil(System.Func<bool> done, int limit)
-	{
-		for (int i = 0; i < limit && !done(); i++)
-			Host.Frames(1);
-		Assert.True(done(), "not reached in " + limit + " frames");
-	}
 
 	static string Spells(params int[] bought) =>
 		string.Join(",", Enumerable.Range(0, 30).Select(i => bought.Contains(i) ? 1 : 0));
