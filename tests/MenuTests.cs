@@ -11,10 +11,13 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Launch_reads_saved_values_counts_runs_and_keeps_one_general_object()
 	{
+		PlayerPrefs.SetString("SpellsArray", string.Join(",", Enumerable.Range(0, 30).Select(i => i == 3 ? 1 : 0)));
+		PlayerPrefs.SetString("WeaponsLevelsArray", string.Join(",", Enumerable.Range(0, 20).Select(i => i == 2 ? 4 : 0)));
 		Launch(("Almazes", 42), ("CountRuns", 5));
-		UniScrs.PlayerPrefsIntArraySet("LevelsArray", new[] { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
 		GeneralScr first = General;
 		Assert.Equal(42, first.Almazes);
+		Assert.Equal(1, first.SpellsArray[3]);
+		Assert.Equal(4, first.WeaponsLevelsArray[2]);
 		Assert.Equal(6, PlayerPrefs.GetInt("CountRuns"));
 
 		Do("tap SingleBt", "frames 3", "tap BackBt", "frames 3");
@@ -202,6 +205,10 @@ public class MenuTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("IsAdsOn", 1));
 		Assert.False(Find("IapNoAdsBt").activeSelf);
 		Assert.False(GoogleMobileAds.Api.BannerView.Latest.IsShowing);
+		Do("tap HeroBt", "frames 2");
+		Assert.False(GoogleMobileAds.Api.BannerView.Latest.IsShowing);
+		Do("tap BackBt", "frames 2", "tap PlayBt", "frames 70", "tap PauseBt", "frames 1");
+		Assert.DoesNotContain("Interstitial", Stdout(() => Do("tap LevelsBackBt", "frames 3")));
 
 		StandInStore.PayNextPurchase();
 		Do("tap IapAlmazesBt", "frames 2");

@@ -26,12 +26,12 @@ public class MessageTests : GameTest
 			p.AddBytes((byte)i);
 	}
 
-	static void Zombie(BluetoothWritePackage p, ushort id, ushort x, ushort y)
+	static void Zombie(BluetoothWritePackage p, ushort id, ushort x, ushort y, byte flags)
 	{
 		p.AddBytes(id);
 		p.AddBytes(x);
 		p.AddBytes(y);
-		p.AddBytes((byte)0);
+		p.AddBytes(flags);
 		p.AddBytes((byte)5);
 		p.AddBytes((byte)8);
 		p.AddBytes((byte)50);
@@ -40,13 +40,13 @@ public class MessageTests : GameTest
 		p.AddBytes((byte)1);
 	}
 
-	static byte[] State(ushort[] zombies, ushort[] items, ushort zombieX = 2600)
+	static byte[] State(ushort[] zombies, ushort[] items, ushort zombieX = 2600, byte flags = 0)
 	{
 		BluetoothWritePackage p = Package(1);
 		Hero(p, 2700, 770);
 		p.AddBytes((byte)zombies.Length);
 		foreach (ushort id in zombies)
-			Zombie(p, id, zombieX, 760);
+			Zombie(p, id, zombieX, 760, flags);
 		p.AddBytes((byte)items.Length);
 		foreach (ushort id in items)
 		{
@@ -123,11 +123,14 @@ public class MessageTests : GameTest
 		Assert.Equal("ItemObj2(Clone)", item.name);
 		Assert.Equal(20, item.GetComponent<ItemScr>().Hp);
 
-		Receive(State(new ushort[] { 6 }, new ushort[0], 2650));
-		Receive(State(new ushort[] { 6 }, new ushort[0], 2650));
+		Receive(State(new ushort[] { 6 }, new ushort[0], 2650, 0b111));
+		Receive(State(new ushort[] { 6 }, new ushort[0], 2650, 0b111));
 		GameObject left = GameObject.FindGameObjectsWithTag("Zombies").Single();
 		Assert.Equal(6, left.GetComponent<IDScr>().ID);
 		Assert.Equal(new Vector3(650, -240), left.GetComponent<ZombieBScr>().target);
+		Assert.Equal("Attack", UniScrs.GetAnimName(left));
+		Assert.True(UniScrs.GetAnimFlipX(left));
+		Assert.Equal(0.2f, left.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.G, 3);
 		Assert.NotNull(Find("ZombieDieObj1(Clone)"));
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Items"));
 	}

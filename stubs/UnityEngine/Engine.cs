@@ -241,20 +241,6 @@ namespace UnityEngine
 		{
 			if (o is GameObject go)
 				go.pendingDestroy = true;
-			else if (o is Component c)
-				Later(() => RemoveComponent(c));
-		}
-
-		static void RemoveComponent(Component c)
-		{
-			if (c.destroyed)
-				return;
-			if (c is Behaviour b && b.enabled && awoken.Contains(b) && c.gameObject.activeInHierarchy)
-				Call(b, "OnDisable");
-			if (awoken.Contains(c))
-				Call(c, "OnDestroy");
-			c.destroyed = true;
-			c.gameObject.components.Remove(c);
 		}
 
 		static void DestroyPending()
