@@ -8,6 +8,14 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
+	// The full version, bought the only way there is: a purchase that the test makes the billing stand-in pay.
+	static void BuyFullVersion()
+	{
+		Do("tap SingleBt", "frames 3", "tap RightArrowBt", "tap RightArrowBt");
+		StandInStore.PayNextPurchase();
+		Do("tap LevelsBt", "frames 2", "tap LeftArrowBt", "tap LeftArrowBt");
+	}
+
 	[Fact]
 	public void Launch_reads_saved_values_counts_runs_and_keeps_one_general_object()
 	{
@@ -103,8 +111,9 @@ public class MenuTests : GameTest
 	[Fact]
 	public void A_level_the_diamonds_do_not_cover_is_red_and_cannot_be_bought()
 	{
-		Launch(("Almazes", 49), ("IsFullVersion", 1));
-		Do("tap SingleBt", "frames 3", "tap RightArrowBt");
+		Launch(("Almazes", 49));
+		BuyFullVersion();
+		Do("tap RightArrowBt");
 		Assert.Equal(Color.red, Find("LevelCostTx").GetComponent<TextMeshProUGUI>().color);
 		Assert.Contains("LevelsBt is off", Do("tap LevelsBt"));
 		Do("tap RightArrowBt");
@@ -139,8 +148,9 @@ public class MenuTests : GameTest
 		Do("tap SingleBt", "frames 3");
 		Assert.Contains("WeaponsBt is off", Do("tap WeaponsBt"));
 
-		Launch(("Almazes", 50), ("IsFullVersion", 1));
-		Do("tap SingleBt", "frames 3", "tap WeaponsBt", "frames 2");
+		Launch(("Almazes", 50));
+		BuyFullVersion();
+		Do("tap WeaponsBt", "frames 2");
 		Assert.Equal("20", Find("WeaponBuyBt0").transform.GetChild(0).GetComponent<TextMeshProUGUI>().text);
 		Assert.Contains("WeaponBuyBt1 ", Do("scene"));
 		Assert.Contains("WeaponBuyBt2(off)", Do("scene"));
@@ -158,8 +168,9 @@ public class MenuTests : GameTest
 	[Fact]
 	public void A_weapon_stops_at_level_five()
 	{
-		Launch(("Almazes", 1000), ("IsFullVersion", 1));
-		Do("tap SingleBt", "frames 3", "tap WeaponsBt", "frames 2");
+		Launch(("Almazes", 1000));
+		BuyFullVersion();
+		Do("tap WeaponsBt", "frames 2");
 		for (int i = 0; i < 5; i++)
 			Do("tap WeaponBuyBt0", "frames 1");
 		Assert.Equal(5, General.WeaponsLevelsArray[0]);
