@@ -37,12 +37,11 @@ namespace UnityEngine
 		// Driver surface -------------------------------------------------------------------------
 		public static void AddScene(string name, Action build) => scenes.Add((name, build));
 
-		// Runs a builder whose objects become templates: never live, never found, only cloned.
+		// Makes a hierarchy that a scene's builder made a template: never live, never found, only cloned.
 		public static GameObject Prefab(GameObject root)
 		{
 			foreach (GameObject g in Hierarchy(root))
 			{
-				g.prefab = true;
 				building.Remove(g);
 				live.Remove(g);
 			}

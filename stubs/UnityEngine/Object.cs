@@ -44,7 +44,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool live, prefab, keep, pendingDestroy, active = true;
+		internal bool live, keep, pendingDestroy, active = true;
 
 		public Transform transform { get; internal set; }
 		public string tag { get; set; } = "Untagged";
