@@ -106,20 +106,20 @@ public static class Play
 			h.newScin = heroScr.newScin;
 			h.Bullets = heroScr.Bullets;
 			h.Effects = heroScr.Effects;
+			h.DopObjects = heroScr.DopObjects;
 		});
 		bot.Set<BotControlScr>();
 		return Prefab(bot);
 	}
 
 	// GeneralScr.ZombiesB: zombie mirrors and their corpses by type, the other hero, item mirrors.
-	public static GameObject[] Mirrors(GameObject hero)
+	public static GameObject[] Mirrors()
 	{
 		var mirrors = new GameObject[63];
 		for (int type = 1; type <= 3; type++)
 		{
 			GameObject zombie = Spine("ZombieB" + type, ZombieData("ZombieData"), "Idle").Tagged("Zombies", Zombies);
 			Collider(Obj("HitBox", zombie.transform), ZombieHit, 60, 140, 70);
-			Zombie z = ZombieTypes[type - 1];
 			zombie.Set<ZombieBScr>(b =>
 			{
 				b.TypeZombie = (byte)type;

@@ -59,7 +59,7 @@ public static class Scenes
 			g.PlayerLeftObj = Window("WindowPlayerLeftObj");
 			g.HeroObjToCreate = Play.Hero();
 			g.BotObj = Play.Bot(g.HeroObjToCreate);
-			g.ZombiesB = Play.Mirrors(g.HeroObjToCreate);
+			g.ZombiesB = Play.Mirrors();
 		});
 	}
 
