@@ -30,11 +30,8 @@ namespace UnityEngine
 		public static void Destroy(Object o) => Engine.Destroy(o);
 		public static void DontDestroyOnLoad(Object o) => Engine.KeepOnLoad(o);
 		public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T clone = Engine.Instantiate(original, go => { go.transform.position = position; go.transform.rotation = rotation; });
-			return clone;
-		}
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+			Engine.Instantiate(original, go => { go.transform.position = position; go.transform.rotation = rotation; });
 		public static T Instantiate<T>(T original, Transform parent) where T : Object =>
 			Engine.Instantiate(original, go => go.transform.SetParent(parent, false));
 		public static Object[] FindObjectsOfType(Type type) =>
@@ -52,7 +49,6 @@ namespace UnityEngine
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] componentTypes)
 		{
 			this.name = name;
@@ -101,10 +97,8 @@ namespace UnityEngine
 		internal GameObject owner;
 		public GameObject gameObject => owner;
 		public Transform transform => owner.transform;
-		public string tag { get => owner.tag; set => owner.tag = value; }
 		public override string name { get => owner.name; set => owner.name = value; }
 		public T GetComponent<T>() => owner.GetComponent<T>();
-		public Component GetComponent(Type type) => owner.GetComponent(type);
 	}
 
 	public class Behaviour : Component
