@@ -12,7 +12,8 @@ namespace UnityEngine
 		public bool isTrigger;
 		internal Vector2 center => (Vector2)transform.position + offset;
 		internal virtual Vector2 halfSize => Vector2.zero;
-		internal virtual float radius2 => -1;
+		// A circle's radius; -1 for a box.
+		internal virtual float circleRadius => -1;
 		public Rigidbody2D attachedRigidbody
 		{
 			get
@@ -34,7 +35,7 @@ namespace UnityEngine
 	public class CircleCollider2D : Collider2D
 	{
 		public float radius = 0.5f;
-		internal override float radius2 => radius;
+		internal override float circleRadius => radius;
 	}
 
 	public class Rigidbody2D : Component
@@ -85,15 +86,15 @@ namespace UnityEngine
 
 		static bool Overlap(Collider2D a, Collider2D b)
 		{
-			if (a.radius2 >= 0 && b.radius2 >= 0)
-				return (a.center - b.center).magnitude < a.radius2 + b.radius2;
-			if (a.radius2 >= 0)
+			if (a.circleRadius >= 0 && b.circleRadius >= 0)
+				return (a.center - b.center).magnitude < a.circleRadius + b.circleRadius;
+			if (a.circleRadius >= 0)
 				return Overlap(b, a);
-			if (b.radius2 >= 0)
+			if (b.circleRadius >= 0)
 			{
 				Vector2 d = b.center - a.center;
 				float nx = Mathf.Clamp(d.x, -a.halfSize.x, a.halfSize.x), ny = Mathf.Clamp(d.y, -a.halfSize.y, a.halfSize.y);
-				return (d - new Vector2(nx, ny)).magnitude < b.radius2;
+				return (d - new Vector2(nx, ny)).magnitude < b.circleRadius;
 			}
 			return Math.Abs(a.center.x - b.center.x) < a.halfSize.x + b.halfSize.x && Math.Abs(a.center.y - b.center.y) < a.halfSize.y + b.halfSize.y;
 		}
@@ -133,8 +134,8 @@ namespace UnityEngine
 				body.SendMessage(message, other);
 		}
 
-		static bool Contains(Collider2D c, Vector2 p) => c.radius2 >= 0
-			? (p - c.center).magnitude <= c.radius2
+		static bool Contains(Collider2D c, Vector2 p) => c.circleRadius >= 0
+			? (p - c.center).magnitude <= c.circleRadius
 			: Math.Abs(p.x - c.center.x) <= c.halfSize.x && Math.Abs(p.y - c.center.y) <= c.halfSize.y;
 
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
