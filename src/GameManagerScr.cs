@@ -166,7 +166,7 @@ public class GameManagerScr : MonoBehaviour
 			isHeroDied = isHeroDied || !Heroes[i].GetComponent<HeroBScr>().isDie;
 		}
 
-		if (!isHeroDied)
+		if (!isHeroDied && !isWin)
 		{
 			if (_GeneralScr.isSound)
 			{

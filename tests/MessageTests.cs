@@ -136,6 +136,18 @@ public class MessageTests : GameTest
 	}
 
 	[Fact]
+	public void Mirrors_made_before_are_found_by_id_when_the_hosts_list_grows()
+	{
+		JoinerInLevel();
+		Receive(State(new ushort[] { 6 }, new ushort[] { 9 }));
+		Receive(State(new ushort[] { 6 }, new ushort[] { 9 }));
+		Receive(State(new ushort[] { 5, 6 }, new ushort[] { 8, 9 }));
+		Receive(State(new ushort[] { 5, 6 }, new ushort[] { 8, 9 }));
+		Assert.Equal(new ushort[] { 5, 6 }, GameObject.FindGameObjectsWithTag("Zombies").Select(z => z.GetComponent<IDScr>().ID).OrderBy(id => id));
+		Assert.Equal(new ushort[] { 8, 9 }, GameObject.FindGameObjectsWithTag("Items").Select(i => i.GetComponent<IDScr>().ID).OrderBy(id => id));
+	}
+
+	[Fact]
 	public void The_joiner_follows_the_hosts_wave_win_builds_and_levels()
 	{
 		JoinerInLevel();

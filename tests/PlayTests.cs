@@ -197,6 +197,24 @@ public class PlayRulesTests : GameTest
 	}
 
 	[Fact]
+	public void An_explosive_bullet_hurts_the_zombie_it_hits_once_and_splashes_the_ones_near()
+	{
+		StartLevel();
+		Object.Destroy(Find("BotObj"));
+		GameObject prefab = Find("SpawnPoint1").GetComponent<SpawnPointScr>().SpawnObjects[0].ObjToSpawn;
+		ZombieScr hit = Object.Instantiate(prefab, new Vector3(2000, -230), Quaternion.identity).GetComponent<ZombieScr>();
+		ZombieScr near = Object.Instantiate(prefab, new Vector3(2100, -230), Quaternion.identity).GetComponent<ZombieScr>();
+		Do("frames 1");
+		float hp = hit.Hp;
+		BulletScr bullet = Object.Instantiate(Hero.Bullets[0], hit.transform.position + new Vector3(0, 70), Quaternion.identity).GetComponent<BulletScr>();
+		bullet.Dmg = 4;
+		bullet.GetComponent<SpriteRenderer>().sprite = bullet.BulletsSprites[5];
+		Do("frames 2");
+		Assert.Equal(hp - 4, hit.Hp);
+		Assert.Equal(hp - 2, near.Hp);
+	}
+
+	[Fact]
 	public void Building_places_the_chosen_item_red_previews_wait_and_cancel_drops_it()
 	{
 		Launch();

@@ -90,6 +90,7 @@ namespace UnityEngine
 		}
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height);
 		public void Release() => pixels = new Color[0];
+		public static void ReleaseTemporary(RenderTexture temporary) => temporary.Release();
 		internal void Set(int x, int y, Color c)
 		{
 			if (x >= 0 && y >= 0 && x < width && y < height)

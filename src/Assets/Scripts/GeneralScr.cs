@@ -315,7 +315,10 @@ using EazyTools.SoundManager;
         //РЕКЛАМА
         public void LoadBanner()
         {
-            bannerView.LoadAd(request);
+            if (IsAdsOn)
+            {
+                bannerView.LoadAd(request);
+            }
         }
 
         public void UrlOwnAd(string _url)
@@ -808,12 +811,12 @@ using EazyTools.SoundManager;
                         byte _scinIndex = ReadPackage.ReadByte();
                         zombie = null;
 
-                            if (FindedZombies.Length > i)
+                            if (FindedZombies.Length > 0)
                             {
                                  zombie = GetObjectWithID(_ID, FindedZombies);
                             }
 
-                            if ( FindedZombies.Length > i && zombie != null)
+                            if ( FindedZombies.Length > 0 && zombie != null)
                         {
                             _Zombie_ZombieBScr = zombie.GetComponent<ZombieBScr>();
                             _Zombie_ZombieBScr.target = GetCenterPosition(x, y);
@@ -1025,7 +1028,7 @@ using EazyTools.SoundManager;
                             ushort y = ReadPackage.ReadUShort();
                             byte Hp_ = ReadPackage.ReadByte();
 
-                            if (FindedItems.Length > i && CheckID(_ID, FindedItems) == true)
+                            if (FindedItems.Length > 0 && CheckID(_ID, FindedItems) == true)
                         {
                             GameObject _GOItem = GetObjectWithID(_ID, FindedItems);
                             _GOItem.transform.position = GetCenterPosition(x, y);

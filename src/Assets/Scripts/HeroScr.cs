@@ -392,9 +392,9 @@ public class HeroScr : MonoBehaviour
     void Shoot()
     {
         
-        if (!isDie && !Reloading&&CheckAmmo())
+        if (!isDie && !Reloading&&(_GeneralScr.isMultiplayer||!_GeneralScr.isPaused))
         {
-            if (_GeneralScr.isMultiplayer||!_GeneralScr.isPaused)
+            if (CheckAmmo())
             {
                 UniScrs.SetAnim(gameObject, AnimName[Weapon - 1], false, 1);
                 GameObject BulletObj = null;
@@ -503,7 +503,10 @@ public class HeroScr : MonoBehaviour
                         BulletObj.GetComponent<BulletScr>().Dmg = WeaponsDmg[FakeWeapon - 1] + WeaponsDmg[FakeWeapon - 1] * _GeneralScr.WeaponsLevelsArray[FakeWeapon - 1] * _GeneralScr.WeaponsDmgKoefArray[FakeWeapon - 1];
                         BulletObj.GetComponent<SpriteRenderer>().sprite = BulletObj.GetComponent<BulletScr>().BulletsSprites[FakeWeapon - 1];
                         UniScrs.CreateObject(Effects[5], transform.position + new Vector3(EffectDeltaX[FakeWeapon - 1] * (IsRight ? 1 : -1), EffectDeltaY[FakeWeapon - 1], 0), 0, !IsRight).transform.SetParent(gameObject.transform);
-                        _Camera.GetComponent<CameraMove>().Shake(5);
+                        if (!isBot)
+                        {
+                            _Camera.GetComponent<CameraMove>().Shake(5);
+                        }
                         if (_GeneralScr.isSound)
                         {
                             SoundManager.PlaySound(_GeneralScr.Sounds[8]);

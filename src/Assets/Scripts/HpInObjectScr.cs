@@ -31,7 +31,7 @@ public class HpInObjectScr : MonoBehaviour
             Parent = GameObject.Find(HpRectStr).transform;
         }
         GameObject CreateObj;
-        if (isCreate)
+        if (isCreate && HpRect == null)
         {
             CreateObj = Instantiate(HpObject, new Vector3(), new Quaternion() );
 
@@ -39,7 +39,7 @@ public class HpInObjectScr : MonoBehaviour
         }
         else
         {
-            CreateObj = HpObject;
+            CreateObj = isCreate ? HpRect.gameObject : HpObject;
         }
         HpRect = CreateObj.GetComponent<HpRectangleScr>();
         HpRect.isMoving = isMoving;

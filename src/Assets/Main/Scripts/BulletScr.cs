@@ -74,7 +74,7 @@ public class BulletScr : OverridableMonoBehaviour
                         if (Zombies[i] != null)
                         {
                             ZombDist = UniScrs.SqrtDistance2(Zombies[i].position, transform.position);
-                            if (Zombies[i] != other.transform.parent.gameObject && ZombDist < 20000)
+                            if (Zombies[i] != other.transform.parent && ZombDist < 20000)
                             {
                                 if (CountDmg <= 0)
                                     break;

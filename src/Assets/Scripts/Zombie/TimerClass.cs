@@ -26,6 +26,7 @@ public class TimerClass
 	public void Timer_start(int numTimer, int Time, bool isLoop)
 	  {
 		timer_start[numTimer] = true;
+		now_timers[numTimer] = 0;
 		timers[numTimer] = Time;
 		isloop[numTimer] = isLoop;
 	  }

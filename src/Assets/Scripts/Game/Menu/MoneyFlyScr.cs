@@ -20,6 +20,6 @@ public class MoneyFlyScr : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        _transform.position += new Vector3(0, Speed, 0);
+        _transform.position += new Vector3(0, Speed * Time.deltaTime * 60, 0);
     }
 }

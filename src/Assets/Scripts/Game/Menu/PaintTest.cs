@@ -124,7 +124,7 @@ public class PaintTest : MonoBehaviour
             }
             GL.PopMatrix();
             RenderTexture.active = null;
-            tmp.Release();
+            RenderTexture.ReleaseTemporary(tmp);
         }
         DrawsListIndex++;
     }

@@ -10,7 +10,7 @@ public class PoletScr : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(150 * Side, 200), 100) * 100);
+        GetComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(150, 200) * Side, 100) * 100);
         _transform = transform;
     }
 

@@ -61,7 +61,7 @@ public class SpawnPointScr : MonoBehaviour
 
     void SetTime()
     {
-        Invoke("SetTime", (float)(IntervalFpsToSpawn / 30));
+        Invoke("SetTime", IntervalFpsToSpawn / 30f);
         Timer = TryingInInterval;
     }
 
