@@ -78,10 +78,14 @@ public static class Host
 				return Tap(arg);
 			case "axis":
 				string[] axis = arg.Split(' ');
-				CnInputManager.SetAxis(axis[0], float.Parse(axis[1], System.Globalization.CultureInfo.InvariantCulture));
+				if (axis.Length < 2 || !float.TryParse(axis[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
+					return "usage: axis NAME VALUE\n";
+				CnInputManager.SetAxis(axis[0], value);
 				return "";
 			case "frames":
-				Frames(int.Parse(arg));
+				if (!int.TryParse(arg, out int count))
+					return "usage: frames N\n";
+				Frames(count);
 				return "";
 			case "print":
 				return Print(arg);

@@ -48,7 +48,7 @@ public static class Scenes
 		{
 			g.CenterXY = new Vector2(-2000, -1000);
 			g.Sounds = Enumerable.Range(0, 28).Select(i => Silent("Sound" + i, i == 0 || i == 1 ? 60 : 0.5f)).ToArray();
-			g.WeaponsSprites = Play.WeaponNames.Select(Blank).ToArray();
+			g.WeaponsSprites = Play.WeaponNames.Select(n => Blank(n)).ToArray();
 			g.ParticlesObj = new[] { Effect("BuildDustObj"), Effect("SparkleObj", 1, true) };
 			g.Particle = Effect("AlmazParticleObj", 1, true);
 			g.RateUsObj = rateUs;

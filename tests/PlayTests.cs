@@ -189,6 +189,7 @@ public class PlayRulesTests : GameTest
 		Assert.Equal("Uzi", Find("WeaponImg").GetComponent<Image>().sprite.name);
 		Do("tap ChangeWeaponBt", "frames 1");
 		Assert.Equal(1, Hero.Weapon);
+		Assert.NotEqual(0, Find("WeaponImg").GetComponent<Image>().sprite.texture.width);
 
 		PlayerPrefs.SetString("SpellsArray", Spells());
 		StartLevel();
