@@ -491,7 +491,7 @@ using EazyTools.SoundManager;
             
         }
 
-        ass = true;
+        isNewFrame = true;
         if (SceneManager.GetActiveScene().name == "Levels_level" && isMultiplayer)
         {
             if(PlayBt.activeSelf)
@@ -787,9 +787,9 @@ using EazyTools.SoundManager;
         {
                 if (SceneManager.GetActiveScene().name.Contains("Game_level"))
                 {
-                    if (ass)
+                    if (isNewFrame)
                     {
-                        ass = false;
+                        isNewFrame = false;
 
                         HeroRecieved();
 
@@ -1580,7 +1580,7 @@ using EazyTools.SoundManager;
     }
 
     public GameObject BotObj;
-    bool ass;
+    bool isNewFrame;
     private GameObject PlayBt;
     private GameObject _LoaderObj;
     private ZombieBScr _Zombie_ZombieBScr;
