@@ -1256,19 +1256,12 @@ using EazyTools.SoundManager;
         System.Collections.BitArray bits2 = new System.Collections.BitArray(new byte[] { ReadPackage.ReadByte() });
         ushort _hero1MaxHp = ReadPackage.ReadUShort();
         ushort _hero1Hp = ReadPackage.ReadUShort();
-        byte _hero1LvLSkin1 = ReadPackage.ReadByte();
-        byte _hero1LvLSkin2 = ReadPackage.ReadByte();
-        byte _hero1LvLSkin3 = ReadPackage.ReadByte();
-        byte _hero1LvLSkin4 = ReadPackage.ReadByte();
-        byte _hero1LvLSkin5 = ReadPackage.ReadByte();
-        byte _hero1LvLSkin6 = ReadPackage.ReadByte();
-
-        GetWeaponsLevelsArray[0] = _hero1LvLSkin1;
-        GetWeaponsLevelsArray[1] = _hero1LvLSkin2;
-        GetWeaponsLevelsArray[2] = _hero1LvLSkin3;
-        GetWeaponsLevelsArray[3] = _hero1LvLSkin4;
-        GetWeaponsLevelsArray[4] = _hero1LvLSkin5;
-        GetWeaponsLevelsArray[5] = _hero1LvLSkin6;
+        GetWeaponsLevelsArray[0] = ReadPackage.ReadByte();
+        GetWeaponsLevelsArray[1] = ReadPackage.ReadByte();
+        GetWeaponsLevelsArray[2] = ReadPackage.ReadByte();
+        GetWeaponsLevelsArray[3] = ReadPackage.ReadByte();
+        GetWeaponsLevelsArray[4] = ReadPackage.ReadByte();
+        GetWeaponsLevelsArray[5] = ReadPackage.ReadByte();
 
         if (HeroB == null)
         {
