@@ -775,7 +775,6 @@ using EazyTools.SoundManager;
         {
 
             byte b = 0;
-        ushort xx = 0;
         GameObject zombie = null;
 
         ReadPackage.StartRead(data);
@@ -1135,21 +1134,20 @@ using EazyTools.SoundManager;
                         }
                         else
                         {
-                            xx = 0;
                             GameObject _GO1 = UniScrs.CreateObject(HeroObj.GetComponent<HeroScr>().Bullets[0], HeroB.transform.position + new Vector3(55 * (HeroB.GetComponent<HeroBScr>().IsRight ? 1 : -1), 67f), 0, false);
                             _GO1.GetComponent<BulletScr>().Dmg = HeroObj.GetComponent<HeroScr>().WeaponsDmg[WeaponIndex - 1] + HeroObj.GetComponent<HeroScr>().WeaponsDmg[WeaponIndex - 1] * HeroB.GetComponent<HeroBScr>().GetWeaponsLevelsArray[WeaponIndex - 1] * WeaponsDmgKoefArray[WeaponIndex - 1];
                             _GO1.GetComponent<SpriteRenderer>().sprite = _GO1.GetComponent<BulletScr>().BulletsSprites[WeaponIndex - 1];
-                            _GO1.transform.localRotation = UniScrs.AngleFlipX(xx, !HeroB.GetComponent<HeroBScr>().IsRight);
+                            _GO1.transform.localRotation = UniScrs.AngleFlipX(0, !HeroB.GetComponent<HeroBScr>().IsRight);
 
                             _GO1 = UniScrs.CreateObject(HeroObj.GetComponent<HeroScr>().Bullets[0], HeroB.transform.position + new Vector3(55 * (HeroB.GetComponent<HeroBScr>().IsRight ? 1 : -1), 67f), 0, false);
                             _GO1.GetComponent<BulletScr>().Dmg = HeroObj.GetComponent<HeroScr>().WeaponsDmg[WeaponIndex - 1] + HeroObj.GetComponent<HeroScr>().WeaponsDmg[WeaponIndex - 1] * HeroB.GetComponent<HeroBScr>().GetWeaponsLevelsArray[WeaponIndex - 1] * WeaponsDmgKoefArray[WeaponIndex - 1];
                             _GO1.GetComponent<SpriteRenderer>().sprite = _GO1.GetComponent<BulletScr>().BulletsSprites[WeaponIndex - 1];
-                            _GO1.transform.localRotation = UniScrs.AngleFlipX(xx + 10f, !HeroB.GetComponent<HeroBScr>().IsRight);
+                            _GO1.transform.localRotation = UniScrs.AngleFlipX(10, !HeroB.GetComponent<HeroBScr>().IsRight);
 
                             _GO1 = UniScrs.CreateObject(HeroObj.GetComponent<HeroScr>().Bullets[0], HeroB.transform.position + new Vector3(55 * (HeroB.GetComponent<HeroBScr>().IsRight ? 1 : -1), 67f), 0, false);
                             _GO1.GetComponent<BulletScr>().Dmg = HeroObj.GetComponent<HeroScr>().WeaponsDmg[WeaponIndex - 1] + HeroObj.GetComponent<HeroScr>().WeaponsDmg[WeaponIndex - 1] * HeroB.GetComponent<HeroBScr>().GetWeaponsLevelsArray[WeaponIndex - 1] * WeaponsDmgKoefArray[WeaponIndex - 1];
                             _GO1.GetComponent<SpriteRenderer>().sprite = _GO1.GetComponent<BulletScr>().BulletsSprites[WeaponIndex -1];
-                            _GO1.transform.localRotation = UniScrs.AngleFlipX(xx - 10f, !HeroB.GetComponent<HeroBScr>().IsRight);
+                            _GO1.transform.localRotation = UniScrs.AngleFlipX(-10, !HeroB.GetComponent<HeroBScr>().IsRight);
 
                             GameObject _GO = UniScrs.CreateObject(HeroObj.GetComponent<HeroScr>().Effects[WeaponIndex - 1], HeroB.transform.position + new Vector3(HeroObj.GetComponent<HeroScr>().EffectDeltaX[WeaponIndex - 1] * (HeroB.GetComponent<HeroBScr>().IsRight ? 1 : -1), HeroObj.GetComponent<HeroScr>().EffectDeltaY[WeaponIndex - 1]), 0, !HeroB.GetComponent<HeroBScr>().IsRight);
                             _GO.transform.SetParent(HeroB.transform);
