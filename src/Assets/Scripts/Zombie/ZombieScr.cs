@@ -155,24 +155,24 @@ public class ZombieScr : OverridableMonoBehaviour
 				if (TypeZombie == 8 || TypeZombie==18) {
 					Hp = 0;
 				}
-				for(int xyz = 0; xyz < Heroes.Length;xyz++)
+				for(int i = 0; i < Heroes.Length;i++)
 				{
-					if((Heroes[xyz].GetComponent<HeroScr>() != null && !Heroes[xyz].GetComponent<HeroScr>().isDie)
-						|| (Heroes[xyz].GetComponent<HeroBScr>() != null && !Heroes[xyz].GetComponent<HeroBScr>().isDie))
+					if((Heroes[i].GetComponent<HeroScr>() != null && !Heroes[i].GetComponent<HeroScr>().isDie)
+						|| (Heroes[i].GetComponent<HeroBScr>() != null && !Heroes[i].GetComponent<HeroBScr>().isDie))
 					{
-						if(MinDistance> UniScrs.SqrtDistance2(Me.position,Heroes[xyz].transform.position))
+						if(MinDistance> UniScrs.SqrtDistance2(Me.position,Heroes[i].transform.position))
 						{
-							MinDistance = UniScrs.SqrtDistance2(Me.position, Heroes[xyz].transform.position);
-							ObjFinded = Heroes[xyz];
+							MinDistance = UniScrs.SqrtDistance2(Me.position, Heroes[i].transform.position);
+							ObjFinded = Heroes[i];
 						}
 					}
 				}
-				for(int xyz = 0; xyz < GeneralScr.FindedItems.Length;xyz++)
+				for(int i = 0; i < GeneralScr.FindedItems.Length;i++)
 				{
-					if(MinDistance> UniScrs.SqrtDistance2(Me.position, GeneralScr.FindedItems[xyz].transform.position))
+					if(MinDistance> UniScrs.SqrtDistance2(Me.position, GeneralScr.FindedItems[i].transform.position))
 					{
-						MinDistance = UniScrs.SqrtDistance2(Me.position, GeneralScr.FindedItems[xyz].transform.position);
-						ObjFinded = GeneralScr.FindedItems[xyz];
+						MinDistance = UniScrs.SqrtDistance2(Me.position, GeneralScr.FindedItems[i].transform.position);
+						ObjFinded = GeneralScr.FindedItems[i];
 
 					}
 				}
@@ -185,7 +185,7 @@ public class ZombieScr : OverridableMonoBehaviour
 						{
 							ObjFinded.GetComponent<HeroScr>().DmgPowerGet += ((ObjFinded.transform.position - Me.position).normalized * DmgPower );
 							ObjFinded.GetComponent<HeroScr>().ZombieHit();
-							ObjFinded.GetComponent<HeroScr>().Hp = ObjFinded.GetComponent<HeroScr>().Hp - (int)((float)Dmg 
+							ObjFinded.GetComponent<HeroScr>().Hp = ObjFinded.GetComponent<HeroScr>().Hp - (int)(Dmg 
 								* (GeneralScr.SpellsArray[8] == 1? 0.8f : 1)
 								* (GeneralScr.SpellsArray[13] == 1 ? 0.9f : 1)
 								* (GeneralScr.SpellsArray[19] == 1 ? 0.9f : 1));
@@ -234,15 +234,15 @@ public class ZombieScr : OverridableMonoBehaviour
 
 		float Mindist = 100000000000f;
 		float dist;
-		for(int zxc = 0;zxc < Heroes.Length;zxc ++)
+		for(int i = 0;i < Heroes.Length;i++)
 		{
-			dist = UniScrs.SqrtDistance2(Heroes[zxc].transform.position, gameObject.transform.position);
-			if((Heroes[zxc].GetComponent<HeroScr>() != null && !Heroes[zxc].GetComponent<HeroScr>().isDie)
-				|| (Heroes[zxc].GetComponent<HeroBScr>() != null && !Heroes[zxc].GetComponent<HeroBScr>().isDie))
+			dist = UniScrs.SqrtDistance2(Heroes[i].transform.position, gameObject.transform.position);
+			if((Heroes[i].GetComponent<HeroScr>() != null && !Heroes[i].GetComponent<HeroScr>().isDie)
+				|| (Heroes[i].GetComponent<HeroBScr>() != null && !Heroes[i].GetComponent<HeroBScr>().isDie))
 			{
 				if(dist < Mindist)
 				{
-					theTarget = Heroes[zxc].transform;
+					theTarget = Heroes[i].transform;
 					Mindist = dist;
 				}
 			}
@@ -310,7 +310,7 @@ public class ZombieScr : OverridableMonoBehaviour
 
 
 			if (Hp <= 0) {
-				GameObject Death = (GameObject)Instantiate (ZombieDie, Me.position, new Quaternion ());
+				GameObject Death = Instantiate (ZombieDie, Me.position, new Quaternion ());
 				UniScrs.SetAnimFlipX(Death,UniScrs.GetAnimFlipX(gameObject));
 				if (isHaveScines == true)
 					UniScrs.SetSkin (Death, RandomScins [ScinIndex]);
