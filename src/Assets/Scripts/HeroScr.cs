@@ -200,8 +200,8 @@ public class HeroScr : MonoBehaviour
             }
             if (!isBot)
             {
-                Vector2 Kf = new Vector2(CnInputManager.GetAxis("Horizontal"), CnInputManager.GetAxis("Vertical"));
-                if (Kf.magnitude > 0)
+                Vector2 MoveAxis = new Vector2(CnInputManager.GetAxis("Horizontal"), CnInputManager.GetAxis("Vertical"));
+                if (MoveAxis.magnitude > 0)
                 {
                     if (UniScrs.GetAnimName(gameObject) == "Stand")
                     {
