@@ -16,7 +16,7 @@ public class GBtScr : MonoBehaviour
 
 	AndroidJavaClass JavaClass;
 	AndroidJavaObject JavaObject;
-	AndroidJavaObject JavaObject2;
+	AndroidJavaObject JavaInstance;
 	
 	System.Action<byte[]> MethodToSend;
 	public GameObject Content;
@@ -50,30 +50,30 @@ public class GBtScr : MonoBehaviour
 
 		JavaClass = new AndroidJavaClass("com.example.bluetoothfinder.BluetoothMain");
 		JavaObject = new AndroidJavaObject("com.example.bluetoothfinder.BluetoothMain");
-		JavaObject2 = JavaClass.CallStatic<AndroidJavaObject>("instance");
+		JavaInstance = JavaClass.CallStatic<AndroidJavaObject>("instance");
 		
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
 		if (Application.platform != RuntimePlatform.WindowsEditor)
 		{
-			JavaObject2.Call("setContext", jo, gameObject.name, BufferSize);
+			JavaInstance.Call("setContext", jo, gameObject.name, BufferSize);
 		}
 	}
 
 	public void Disconnect()
 	{
-		JavaObject2.Call("Disconnect");
+		JavaInstance.Call("Disconnect");
 	}
 	
 	public void BluetoothDisable()
 	{
-		JavaObject2.Call("BluetoothDisable");
+		JavaInstance.Call("BluetoothDisable");
 	}
 
 	public void GBt_Find()
 	{
-		JavaObject2.Call("StartFindBluetooth");
+		JavaInstance.Call("StartFindBluetooth");
 
 		BTScrollViewObj = GameObject.Find("BT Scroll View");
 		if (BTScrollViewObj != null)
@@ -93,12 +93,12 @@ public class GBtScr : MonoBehaviour
 	}
 
 	public void GBt_SendMessage (byte[] myarray) {
-		JavaObject2.Call("SendMessage",Convert.ToBase64String(myarray));
+		JavaInstance.Call("SendMessage",Convert.ToBase64String(myarray));
 	}
 
 	public void GBt_OnConnected(string device)
 	{
-		JavaObject2.Call("Debug","Unity: connected");
+		JavaInstance.Call("Debug","Unity: connected");
 		
 		SceneManager.LoadScene("Levels_level");
 		isConnected=true;
@@ -106,11 +106,11 @@ public class GBtScr : MonoBehaviour
 	
 	public void GBt_Debug(string mess)
 	{
-		JavaObject2.Call("Debug","Unity: " + mess);
+		JavaInstance.Call("Debug","Unity: " + mess);
 	}
 
 	public void GBt_OnDisconnected (string device) {
-		JavaObject2.Call("Debug","Unity: disconected");
+		JavaInstance.Call("Debug","Unity: disconected");
 
 		isPairFailed = true;
 		
@@ -129,7 +129,7 @@ public class GBtScr : MonoBehaviour
 	public void GBt_CancelBT()
 	{
 		if (isConnected)
-			JavaObject2.Call("Disconnect");
+			JavaInstance.Call("Disconnect");
 	}
 
 	public void GBt_OnDeviceFounded(string device)
@@ -153,12 +153,12 @@ public class GBtScr : MonoBehaviour
 	public void ConnectToDevice(string name,string address)
 	{
 		isPairFailed = false;
-		JavaObject2.Call("pairDevice", name, address);
+		JavaInstance.Call("pairDevice", name, address);
 	}
 
 	public void GBt_ServerCreate()
 	{
-		JavaObject2.Call("RequestToDiscoverable");
+		JavaInstance.Call("RequestToDiscoverable");
 	}
 
 	public void GBt_SetRecieveListener(System.Action<byte[]> myMethod)
@@ -168,14 +168,14 @@ public class GBtScr : MonoBehaviour
 	
 	public void GBt_EnableBluetooth()
 	{
-		JavaObject2.Call("BluetoothEnable");
+		JavaInstance.Call("BluetoothEnable");
 	}
 
 	public void GBt_DisableBluetooth()
 	{
-		JavaObject2.Call("Disconnect");
+		JavaInstance.Call("Disconnect");
 		System.Threading.Thread.Sleep(1000);
-		JavaObject2.Call("BluetoothDisable");	
+		JavaInstance.Call("BluetoothDisable");	
 	}
 	
 	void Update () {
